@@ -81,6 +81,8 @@ namespace DeviantReader
 						}
 					}
 				}
+				// Closing the listing frees its connection for the next page's request.
+				reader.Close();
 				ChangeStatus(StatusType.Ready, "");
 				
 			}

@@ -27,6 +27,19 @@ namespace DeviantReader.Tests
 				Assert.All(collection.ThumbNails.Values.Cast<object>(), thumbnail => Assert.IsType<Bitmap>(thumbnail));
 			}
 		}
+
+		[Fact]
+		public void StartReadingFreesTheConnectionForTheNextPages()
+		{
+			using(SiteStub site = new SiteStub())
+			{
+				site.AddWallpaper("anime/640x480/a.jpg", 16);
+				// Two unfreed listings would hold both connections the proxy allows.
+				int read = 0;
+				for(int offset = 0; offset < 3; offset++) read += new DeviantArtCollection(Section.Anime, Resolution.Res640x480, JumpLength.Jump6, offset).StartReading();
+				Assert.Equal(1, read);
+			}
+		}
 	}
 
 	public class DownloadTests
