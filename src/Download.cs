@@ -31,24 +31,20 @@ namespace Norbevan.Internet
 		public void DownloadFile(string url, string fileName)
 		{
 			this.beginDownload();
+			WebResponse response = null;
+			FileStream file = null;
+			bool bComplete = false;
 			try
 			{
-				WebResponse response = WebRequest.Create(url).GetResponse();
-				FileStream file = new FileStream(fileName, FileMode.Create);
-				bool bComplete = false;
-				try
-				{
-					bComplete = this.readResponse(response, file);
-				}
-				finally
-				{
-					file.Close();
-					if(bComplete == false) File.Delete(fileName);
-				}
+				response = WebRequest.Create(url).GetResponse();
+				file = new FileStream(fileName, FileMode.Create);
+				bComplete = this.readResponse(response.GetResponseStream(), file);
 			}
 			finally
 			{
-				this.bDownloading = false;
+				this.endDownload(response);
+				if(file != null) file.Close();
+				if(file != null && bComplete == false) File.Delete(fileName);
 			}
 		}
 
@@ -58,16 +54,18 @@ namespace Norbevan.Internet
 		public MemoryStream DownloadData(string url)
 		{
 			this.beginDownload();
+			WebResponse response = null;
 			try
 			{
+				response = WebRequest.Create(url).GetResponse();
 				MemoryStream data = new MemoryStream();
-				if(this.readResponse(WebRequest.Create(url).GetResponse(), data) == false) return null;
+				if(this.readResponse(response.GetResponseStream(), data) == false) return null;
 				data.Position = 0;
 				return data;
 			}
 			finally
 			{
-				this.bDownloading = false;
+				this.endDownload(response);
 			}
 		}
 
@@ -104,33 +102,30 @@ namespace Norbevan.Internet
 			this.bStopDownload = false;
 			this.bDownloading = true;
 		}
-		private bool readResponse(WebResponse response, Stream target)
+		private void endDownload(WebResponse response)
+		{
+			if(response != null) response.Close();
+			this.bDownloading = false;
+		}
+		private bool readResponse(Stream source, Stream target)
 		{
 			byte[] buffer = new byte[ChunkSize];
 			long completeSize = 0;
 			int sizeSinceEvent = 0;
 			DateTime lastEvent = DateTime.Now;
 			int read;
-			try
+			while((read = source.Read(buffer, 0, buffer.Length)) > 0)
 			{
-				Stream source = response.GetResponseStream();
-				while((read = source.Read(buffer, 0, buffer.Length)) > 0)
+				if(this.bStopDownload == true) return false;
+				target.Write(buffer, 0, read);
+				completeSize += read;
+				sizeSinceEvent += read;
+				if(evtDownloadSizeChanged != null && (DateTime.Now - lastEvent).TotalMilliseconds >= this.updateInterval)
 				{
-					if(this.bStopDownload == true) return false;
-					target.Write(buffer, 0, read);
-					completeSize += read;
-					sizeSinceEvent += read;
-					if(evtDownloadSizeChanged != null && (DateTime.Now - lastEvent).TotalMilliseconds >= this.updateInterval)
-					{
-						evtDownloadSizeChanged(sizeSinceEvent, completeSize);
-						sizeSinceEvent = 0;
-						lastEvent = DateTime.Now;
-					}
+					evtDownloadSizeChanged(sizeSinceEvent, completeSize);
+					sizeSinceEvent = 0;
+					lastEvent = DateTime.Now;
 				}
-			}
-			finally
-			{
-				response.Close();
 			}
 			if(evtDownloadComplete != null) evtDownloadComplete();
 			return true;
