@@ -383,90 +383,94 @@ namespace DeviantReader
 		private void startReading(int i)
 		{
 			int decalage = i;
-			try
-			{		
-				int nStart = (int)nStartIndex.Value;
-				int nDL = (int)nOfDl.Value;
+			bool bNextPage;
+			do
+			{
+				bNextPage = false;
+				try
+				{		
+					int nStart = (int)nStartIndex.Value;
+					int nDL = (int)nOfDl.Value;
 				
-				nStart += decalage;
+					nStart += decalage;
 
-				// Both selections are required because they are cast straight to the enums for the
-				// request.
-				if(cmbResolution.SelectedItem != null && cmbSection.SelectedItem != null)
-				{
-					cmdStart.Enabled = false;
-					btnCancel.Enabled = true;
-					// Each page asks for 6 entries starting at the user's start index plus the
-					// entries already handled.
-					ic = new DeviantArtCollection((Section)cmbSection.SelectedItem, (Resolution)cmbResolution.SelectedItem, JumpLength.Jump6, nStart);
-					ic.StatusChanged += new DeviantReader.StatusChanged(this.StatusChanged);
-					ic.StartReading();
-					for(int e=0;e<ic.FileNames.Length;e++)
+					// Both selections are required because they are cast straight to the enums for the
+					// request.
+					if(cmbResolution.SelectedItem != null && cmbSection.SelectedItem != null)
 					{
-						// A null name marks an unused slot at the end of a short page; it is
-						// skipped and still counted.
-						string savefile = ic.FileNames[e] != null ? Path.Combine(txtSaveDir.Text, ic.FileNames[e]) : null;
-						string url = ic.DownloadPaths[e];
-						// Cancel is checked before each file, so a file that has started keeps
-						// downloading until StopDownload ends it.
-						if(this.cancelDownload == true)
+						cmdStart.Enabled = false;
+						btnCancel.Enabled = true;
+						// Each page asks for 6 entries starting at the user's start index plus the
+						// entries already handled.
+						ic = new DeviantArtCollection((Section)cmbSection.SelectedItem, (Resolution)cmbResolution.SelectedItem, JumpLength.Jump6, nStart);
+						ic.StatusChanged += new DeviantReader.StatusChanged(this.StatusChanged);
+						ic.StartReading();
+						for(int e=0;e<ic.FileNames.Length;e++)
 						{
-							cmdStart.Enabled = true;
-							btnCancel.Enabled = false;
-							return;
-						}
-						//Datei herunterladen
-						if(savefile != null && File.Exists(savefile) == false)
-						{
-							this.pictureBox.Image = (Bitmap)ic.ThumbNails[ic.FileNames[e]];
-							this.lblFilename.Text = savefile;
-							
-							try
+							// A null name marks an unused slot at the end of a short page; it is
+							// skipped and still counted.
+							string savefile = ic.FileNames[e] != null ? Path.Combine(txtSaveDir.Text, ic.FileNames[e]) : null;
+							string url = ic.DownloadPaths[e];
+							// Cancel is checked before each file, so a file that has started keeps
+							// downloading until StopDownload ends it.
+							if(this.cancelDownload == true)
 							{
-								// On a WebException the same path is tried once more on the second
-								// image host; if both fail, a message is shown and the loop goes
-								// on.
-								dClass.DownloadFile("http://images2.deviantart.com" + url, savefile);		
+								cmdStart.Enabled = true;
+								btnCancel.Enabled = false;
+								return;
 							}
-							catch(WebException)
+							//Datei herunterladen
+							if(savefile != null && File.Exists(savefile) == false)
 							{
+								this.pictureBox.Image = (Bitmap)ic.ThumbNails[ic.FileNames[e]];
+								this.lblFilename.Text = savefile;
+							
 								try
 								{
-									dClass.DownloadFile("http://images.deviantart.com" + url, savefile);
+									// On a WebException the same path is tried once more on the second
+									// image host; if both fail, a message is shown and the loop goes
+									// on.
+									dClass.DownloadFile("http://images2.deviantart.com" + url, savefile);		
 								}
 								catch(WebException)
 								{
-									MessageBox.Show("Error by downloading!");
+									try
+									{
+										dClass.DownloadFile("http://images.deviantart.com" + url, savefile);
+									}
+									catch(WebException)
+									{
+										MessageBox.Show("Error by downloading!");
+									}
 								}
 							}
+							// decalage counts every slot handled, skipped or downloaded, and is the
+							// offset of the next page.
+							decalage += 1;
+							// Once the count reaches the limit the flag is set, so the loop returns at
+							// the next slot and no further page is requested.
+							if(decalage >= nDL && cbxUnlimited.Checked == false) cancelDownload = true;
+							// Leave if the form was disposed during the download so no disposed
+							// controls are touched.
+							if (this.IsDisposed == true) return;
 						}
-						// decalage counts every slot handled, skipped or downloaded, and is the
-						// offset of the next page.
-						decalage += 1;
-						// Once the count reaches the limit the flag is set, so the loop returns at
-						// the next slot and no further page is requested.
-						if(decalage >= nDL && cbxUnlimited.Checked == false) cancelDownload = true;
-						// Leave if the form was disposed during the download so no disposed
-						// controls are touched.
-						if (this.IsDisposed == true) return;
+						// Each further page is read by the next pass of the loop, on this thread.
+						if(decalage < nDL && cbxUnlimited.Checked == false) bNextPage = true;
+						else if(cbxUnlimited.Checked == true) bNextPage = true;
 					}
-					// Each further page is fetched by a recursive call on this thread, so
-					// unlimited mode adds one stack frame per page.
-					if(decalage < nDL && cbxUnlimited.Checked == false)startReading(decalage);
-					else if(cbxUnlimited.Checked == true) startReading(decalage);
+					else MessageBox.Show("You have to select a Resolution and a Genre!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);			
 				}
-				else MessageBox.Show("You have to select a Resolution and a Genre!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);			
+				catch(System.FormatException)
+				{
+					MessageBox.Show("The Startindex have to be a number!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);			
+				}
+				catch(Exception e)
+				{
+					MessageBox.Show("Fehler: " + e.Message);
+				}
 			}
-			catch(System.FormatException)
-			{
-				MessageBox.Show("The Startindex have to be a number!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);			
-			}
-			catch(Exception e)
-			{
-				MessageBox.Show("Fehler: " + e.Message);
-			}
-			// This reset runs after the recursive calls return and also after an error was
-			// reported.
+			while(bNextPage == true);
+			// This reset runs after the last page and also after an error was reported.
 			cmdStart.Enabled = true;
 			btnCancel.Enabled = false;
 		}

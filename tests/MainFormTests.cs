@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -126,6 +128,32 @@ namespace DeviantReader.Tests
 
 				Assert.Equal(large, File.ReadAllBytes(Path.Combine(save, "w1.jpg")));
 				Assert.Equal(small, File.ReadAllBytes(Path.Combine(save, "w2.jpg")));
+			}
+		}
+
+		[Fact]
+		public void UnlimitedDownloadsReadEachPageAtTheSameStackDepth()
+		{
+			using(SiteStub site = new SiteStub())
+			using(MainForm form = LoadedForm())
+			{
+				site.AddWallpaper("abstract/1024x768/w1.jpg", 16);
+				Choose(form, Resolution.Res1024x768, Section.Abstract, 0, 1, Directory.CreateDirectory(Path.Combine(site.Folder, "save")).FullName);
+				((CheckBox)Field(form, "cbxUnlimited")).Checked = true;
+				StatusBar statusBar = (StatusBar)Field(form, "statusBar");
+				Button btnCancel = (Button)Field(form, "btnCancel");
+				List<int> depths = new List<int>();
+				statusBar.TextChanged += delegate
+				{
+					if(statusBar.Text != "Getting Connection...") return;
+					depths.Add(new StackTrace().FrameCount);
+					if(depths.Count == 3) btnCancel.PerformClick();
+				};
+
+				Start(form);
+
+				Assert.Equal(3, depths.Count);
+				Assert.Equal(depths[0], depths[2]);
 			}
 		}
 
