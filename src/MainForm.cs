@@ -59,15 +59,48 @@ namespace DeviantReader
 		}
 		
 		#region Private-Methods
+		// The worker thread reads and sets the controls through these two, which run themselves
+		// on the form's thread; once the form is disposed, reading takes the value as it stands
+		// and setting does nothing. Only a CheckBox's Checked, which touches no window, is read
+		// directly.
+		private delegate object ReadControlHandler(Control control);
+		private delegate void SetControlHandler(Control control, object value);
+
+		/// <summary>
+		/// The Value of a NumericUpDown, the SelectedItem of a ComboBox, else the Text.
+		/// </summary>
+		private object readControl(Control control)
+		{
+			if(this.InvokeRequired == true && this.IsDisposed == false) return this.Invoke(new ReadControlHandler(this.readControl), new object[] {control});
+			if(control is NumericUpDown) return ((NumericUpDown)control).Value;
+			if(control is ComboBox) return ((ComboBox)control).SelectedItem;
+			return control.Text;
+		}
+
+		/// <summary>
+		/// Sets Enabled to a bool, else the Image of a PictureBox or the Text.
+		/// </summary>
+		private void setControl(Control control, object value)
+		{
+			if(this.InvokeRequired == true)
+			{
+				if(this.IsDisposed == false) this.Invoke(new SetControlHandler(this.setControl), new object[] {control, value});
+				return;
+			}
+			if(value is bool) control.Enabled = (bool)value;
+			else if(control is PictureBox) ((PictureBox)control).Image = (Image)value;
+			else control.Text = (string)value;
+		}
+
 		private void StatusChanged(StatusType status, string text)
 		{
 			switch(status)
 			{
 				case StatusType.Text:
-					statusBar.Text = text;
+					this.setControl(statusBar, text);
 					break;
 				default:
-					statusBar.Text = status.ToString() + text;
+					this.setControl(statusBar, status.ToString() + text);
 					break;
 			}
 		}
@@ -389,41 +422,41 @@ namespace DeviantReader
 				bNextPage = false;
 				try
 				{		
-					int nStart = (int)nStartIndex.Value;
-					int nDL = (int)nOfDl.Value;
+					int nStart = (int)(decimal)this.readControl(nStartIndex);
+					int nDL = (int)(decimal)this.readControl(nOfDl);
 				
 					nStart += decalage;
 
 					// Both selections are required because they are cast straight to the enums for the
 					// request.
-					if(cmbResolution.SelectedItem != null && cmbSection.SelectedItem != null)
+					if(this.readControl(cmbResolution) != null && this.readControl(cmbSection) != null)
 					{
-						cmdStart.Enabled = false;
-						btnCancel.Enabled = true;
+						this.setControl(cmdStart, false);
+						this.setControl(btnCancel, true);
 						// Each page asks for 6 entries starting at the user's start index plus the
 						// entries already handled.
-						ic = new DeviantArtCollection((Section)cmbSection.SelectedItem, (Resolution)cmbResolution.SelectedItem, JumpLength.Jump6, nStart);
+						ic = new DeviantArtCollection((Section)this.readControl(cmbSection), (Resolution)this.readControl(cmbResolution), JumpLength.Jump6, nStart);
 						ic.StatusChanged += new DeviantReader.StatusChanged(this.StatusChanged);
 						ic.StartReading();
 						for(int e=0;e<ic.FileNames.Length;e++)
 						{
 							// A null name marks an unused slot at the end of a short page; it is
 							// skipped and still counted.
-							string savefile = ic.FileNames[e] != null ? Path.Combine(txtSaveDir.Text, ic.FileNames[e]) : null;
+							string savefile = ic.FileNames[e] != null ? Path.Combine((string)this.readControl(txtSaveDir), ic.FileNames[e]) : null;
 							string url = ic.DownloadPaths[e];
 							// Cancel is checked before each file, so a file that has started keeps
 							// downloading until StopDownload ends it.
 							if(this.cancelDownload == true)
 							{
-								cmdStart.Enabled = true;
-								btnCancel.Enabled = false;
+								this.setControl(cmdStart, true);
+								this.setControl(btnCancel, false);
 								return;
 							}
 							//Datei herunterladen
 							if(savefile != null && File.Exists(savefile) == false)
 							{
-								this.pictureBox.Image = (Bitmap)ic.ThumbNails[ic.FileNames[e]];
-								this.lblFilename.Text = savefile;
+								this.setControl(this.pictureBox, (Bitmap)ic.ThumbNails[ic.FileNames[e]]);
+								this.setControl(this.lblFilename, savefile);
 							
 								try
 								{
@@ -471,8 +504,8 @@ namespace DeviantReader
 			}
 			while(bNextPage == true);
 			// This reset runs after the last page and also after an error was reported.
-			cmdStart.Enabled = true;
-			btnCancel.Enabled = false;
+			this.setControl(cmdStart, true);
+			this.setControl(btnCancel, false);
 		}
 
 		private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -543,12 +576,12 @@ namespace DeviantReader
 			{
 				strCompleteDownload = completeDownloadSize + " Byte";
 			}
-			this.statusBar.Text = "Downloading file... " + strCompleteDownload;
+			this.setControl(this.statusBar, "Downloading file... " + strCompleteDownload);
 		}
 
 		private void dClass_evtDownloadComplete()
 		{
-			this.statusBar.Text = "Ready...";
+			this.setControl(this.statusBar, "Ready...");
 		}
 
 		private void dClass_evtDownloadCanceled()

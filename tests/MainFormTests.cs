@@ -132,6 +132,38 @@ namespace DeviantReader.Tests
 		}
 
 		[Fact]
+		public void StartLeavesTheControlsToTheFormsThreadWhileItsWorkerDownloads()
+		{
+			using(SiteStub site = new SiteStub())
+			using(MainForm form = LoadedForm())
+			{
+				byte[] wallpaper = site.AddWallpaper("abstract/1024x768/w1.jpg", 16);
+				string save = Directory.CreateDirectory(Path.Combine(site.Folder, "save")).FullName;
+				Choose(form, Resolution.Res1024x768, Section.Abstract, 0, 1, save);
+				Button cmdStart = (Button)Field(form, "cmdStart");
+				// Mono then throws where another thread sets a control, as .NET does under a debugger.
+				Control.CheckForIllegalCrossThreadCalls = true;
+				Thread worker = null;
+				try
+				{
+					cmdStart.PerformClick();
+					worker = (Thread)Field(form, "t");
+					for(DateTime end = DateTime.Now.AddSeconds(20); worker.IsAlive == true && DateTime.Now < end; Thread.Sleep(10)) Application.DoEvents();
+				}
+				finally
+				{
+					Control.CheckForIllegalCrossThreadCalls = false;
+					// A worker that hangs must not keep the test run waiting.
+					if(worker != null && worker.IsAlive == true) worker.Abort();
+				}
+
+				Assert.Equal(wallpaper, File.ReadAllBytes(Path.Combine(save, "w1.jpg")));
+				Assert.Equal("Ready...", ((StatusBar)Field(form, "statusBar")).Text);
+				Assert.True(cmdStart.Enabled);
+			}
+		}
+
+		[Fact]
 		public void UnlimitedDownloadsReadEachPageAtTheSameStackDepth()
 		{
 			using(SiteStub site = new SiteStub())
