@@ -72,7 +72,7 @@ namespace DeviantReader
 							ChangeStatus(StatusType.Reading, " Thumbnail: " + filename + "...");
 							// A thumbnail that fails to download is stored as null, and the entry
 							// still counts.
-							thumbnails.Add(filename, this.getThumbnail(tnImagePath));
+							thumbnails[filename] = this.getThumbnail(tnImagePath);
 							returnValue++;
 						}
 						catch (ArgumentOutOfRangeException)
@@ -81,14 +81,18 @@ namespace DeviantReader
 						}
 					}
 				}
-				// Closing the listing frees its connection for the next page's request.
-				reader.Close();
 				ChangeStatus(StatusType.Ready, "");
 				
 			}
 			catch(Exception e)
 			{
 				throw e;
+			}
+			finally
+			{
+				// Closing the listing frees its connection for the next page's request, also when
+				// the read failed.
+				if(reader != null) reader.Close();
 			}
 			return returnValue;
 		}

@@ -405,6 +405,8 @@ namespace DeviantReader
 		private void cmdStart_Click(object sender, System.EventArgs e)
 		{
 			cancelDownload = false;
+			// Disabled here already, so that a second click can't start a second worker.
+			cmdStart.Enabled = false;
 			t = new Thread(new ThreadStart(startReading));
 			t.Start();
 		}
