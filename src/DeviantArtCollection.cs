@@ -106,8 +106,7 @@ namespace DeviantReader
 		{
 			try
 			{
-				Bitmap bm = new Bitmap(dClass.DownloadData(path));
-				return bm;
+				return new Bitmap(dClass.DownloadData(path));
 			}
 			catch
 			{
@@ -118,10 +117,9 @@ namespace DeviantReader
 		{
 			// The filename is the part after the last slash of the download path, e.g.
 			// "/i/a/b/pic.jpg" gives "pic.jpg".
-			string result = getDownloadPathFromLine(theLine);
-			int startindex = result.LastIndexOf("/") + 1;
-			string s = result.Substring(startindex);
-			return s;
+			string downloadPath = getDownloadPathFromLine(theLine);
+			int startindex = downloadPath.LastIndexOf("/") + 1;
+			return downloadPath.Substring(startindex);
 		}
 		private string getDownloadPathFromLine(string theLine)
 		{
@@ -129,8 +127,7 @@ namespace DeviantReader
 			// Adding 4 keeps ".jpg" inside the path; if ".jpg" is absent, endindex is 3 and
 			// Substring throws.
 			int endindex = theLine.IndexOf(".jpg") + 4;
-			string result = theLine.Substring(startindex, (endindex - startindex));
-			return result;
+			return theLine.Substring(startindex, endindex - startindex);
 		}
 		private string getThumbnailPathFromLine(string theLine)
 		{
@@ -138,8 +135,7 @@ namespace DeviantReader
 			// quote.
 			int startindex = theLine.IndexOf("<img src=\"") + 10;
 			int endindex = theLine.IndexOf(".jpg") + 4;
-			string result = theLine.Substring(startindex, (endindex - startindex));
-			return result;
+			return theLine.Substring(startindex, endindex - startindex);
 		}
 		#endregion
 
