@@ -457,7 +457,7 @@ namespace DeviantReader
 							//Datei herunterladen
 							if(savefile != null && File.Exists(savefile) == false)
 							{
-								this.setControl(this.pictureBox, (Bitmap)ic.ThumbNails[ic.FileNames[e]]);
+								this.setControl(this.pictureBox, ic.ThumbNails[ic.FileNames[e]]);
 								this.setControl(this.lblFilename, savefile);
 							
 								try
