@@ -561,17 +561,17 @@ namespace DeviantReader
 			string strCompleteDownload;
 			// Sizes use steps of 1000: e.g. 2500 bytes give 2.5 KByte and 1,234,567 give 1.2
 			// MByte.
-			double dblCompleteDownload = ((double)completeDownloadSize / 1000);
-			if(dblCompleteDownload >= 1)
+			double dblCompleteDownloadKByte = ((double)completeDownloadSize / 1000);
+			if(dblCompleteDownloadKByte >= 1)
 			{
-				double dblCompleteDownload2 = dblCompleteDownload / 1000;
-				if(dblCompleteDownload2 >= 1)
+				double dblCompleteDownloadMByte = dblCompleteDownloadKByte / 1000;
+				if(dblCompleteDownloadMByte >= 1)
 				{
-					strCompleteDownload = Math.Round(dblCompleteDownload2,1) + " MByte";
+					strCompleteDownload = Math.Round(dblCompleteDownloadMByte,1) + " MByte";
 				}
 				else
 				{
-					strCompleteDownload = Math.Round(dblCompleteDownload,1) + " KByte";
+					strCompleteDownload = Math.Round(dblCompleteDownloadKByte,1) + " KByte";
 				}
 			}
 			else
